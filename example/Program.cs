@@ -11,6 +11,7 @@ public static class Scene {
     public static GameObject Menu, BackGround;
     public static GameObject[] Panels;
     public static MonoBehaviour[] Buttons;
+    public static UILabel[] Popups;
 
     static GameObject Make(string name, float x, float y, GameObject parent = null, bool active = true) {
         GameObject obj = new GameObject(name);
@@ -65,11 +66,11 @@ public static class Scene {
 
         GameObject text_window = Make("TextWindow", 0, -3, null, false);
         GameObject boss_obj = Make("Boss", 0, 2);
-        UILabel[] popups = Enumerable.Range(0, 5).Select(i => Label("Popup" + i, boss_obj)).ToArray();
+        Popups = Enumerable.Range(0, 5).Select(i => Label("Popup" + i, boss_obj)).ToArray();
         Animator anim = Add<Animator>(boss_obj);
         anim.events.Add("攻撃ヒット", "HitAnimationCompleted");
         Add<Collider2D>(boss_obj, "size", new Vector3(2, 2));
-        BossBase boss = Add<BossBase>(boss_obj, "anim", anim, "bosssprite", Add<SpriteRenderer>(boss_obj), "damage_point", Make("DamagePoint", 0, 0, boss_obj).transform, "damage_effect", Add<PopupDamageGen>(boss_obj, "labels", popups));
+        BossBase boss = Add<BossBase>(boss_obj, "anim", anim, "bosssprite", Add<SpriteRenderer>(boss_obj), "damage_point", Make("DamagePoint", 0, 0, boss_obj).transform, "damage_effect", Add<PopupDamageGen>(boss_obj, "labels", Popups));
 
         GameObject explosion = Make("Explosion", 0, 0, null, false);
         Animator explosion_anim = Add<Animator>(explosion);
