@@ -11,6 +11,7 @@ public class GameTests {
 
     public GameTests() {
         PlayerPrefs.DeleteAll();
+        GameDataExtension.Load();
     }
 
     private static Data.EnemyData.BossData[] Bosses { get { return GameDataExtension.Data.EnemyDatas.Bosss; } }
@@ -76,5 +77,45 @@ public class GameTests {
         Scene.Menu.SetActive(true);
         Scene.Wait(Animator.ClipLength);
         Assert.Equal("待機", boss.Anim.state);
+    }
+
+    [Fact]
+    public void TheFleetFiresEveryInterval() {
+        Launch();
+        Scene.Wait(2.7f);
+        // Three volleys have hit: 3 ships of power 10 at rate 1.5.
+        Assert.Equal(Bosses[0].HP - 3 * 45, boss.Life);
+    }
+
+    [Fact]
+    public void AFallenBossPaysAndTheNextArrives() {
+        PlayerPrefs.SetString(Bosses[0].Name + "_体力", "1");
+        PlayerPrefs.SetInt("actadratemenu", 10);
+        Launch();
+        Scene.Menu.SetActive(true);
+        Scene.Wait(2);
+        Assert.True(enemy.BossDestroy);
+        Assert.False(Scene.Menu.activeSelf || Scene.Panels[2].activeSelf);
+        for (int i = 0; i < 1000 && enemy.BossDestroy; i++) { Host.Step(Scene.Frame); }
+        Assert.Equal(Bosses[0].GetCoin, game.Coin);
+        Assert.Equal(Bosses[0].GetCoin, game.TotalCoin);
+        Assert.Equal(1, PlayerPrefs.GetInt("ボス番号"));
+        Assert.Equal(1, PlayerPrefs.GetInt("撃破ボス"));
+        Assert.Equal(Bosses[1].Name, boss.Name);
+        Assert.Equal(Bosses[1].HP, boss.Life);
+        Assert.Equal(1f, enemy.LifeBar);
+        Assert.Null(Object.FindObjectOfType(typeof(AnimationCompleted2DToPool)));
+    }
+
+    [Fact]
+    public void TheLastBossEndsInED() {
+        PlayerPrefs.SetInt("ボス番号", Bosses.Length - 1);
+        PlayerPrefs.SetString(Bosses[Bosses.Length - 1].Name + "_体力", "1");
+        Launch();
+        Scene.Wait(8);
+        Assert.Equal("ED", Application.loadedLevelName);
+        Assert.True(enemy.BossDestroy);
+        Assert.Equal(0, game.Coin);
+        Assert.Equal(Bosses.Length - 1, PlayerPrefs.GetInt("ボス番号"));
     }
 }
