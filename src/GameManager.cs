@@ -241,7 +241,7 @@ public class GameManager : Singleton<GameManager>
             if (!ispause) {
                 ispause = true;
                 GameSave();
-                PlayerPrefs.SetInt("バックグラウンド時間", System.DateTime.Now.Second);
+                PlayerPrefs.SetInt("バックグラウンド時間", NowSecond());
             }
         } else {
             if (ispause)
@@ -264,12 +264,14 @@ public class GameManager : Singleton<GameManager>
     }
 
     /// <summary>
-    /// Pays half of WashipAllPower per unit of difference, so power 100 and diff 30 give 1,500. A
-    /// zero or negative difference pays nothing.
+    /// Pays half of WashipAllPower per second away, so power 100 and 30 s away give 1,500. The time
+    /// is saved as NowSecond, so the seconds away count across minutes and days. A zero or negative
+    /// difference, or no saved time, pays nothing.
     /// </summary>
     private void BackgroundReturn() {
-        int old_second = PlayerPrefs.GetInt("バックグラウンド時間", 0);
-        int diff_second = System.DateTime.Now.Second - old_second;
+        int now_second = NowSecond();
+        int old_second = PlayerPrefs.GetInt("バックグラウンド時間", now_second);
+        int diff_second = now_second - old_second;
         decimal background_coin = warship_manager.WashipAllPower / 2 * diff_second;
         if (background_coin > 0) {
             GUITextWindowActive = true;
@@ -280,7 +282,12 @@ public class GameManager : Singleton<GameManager>
     //終了時
     void OnApplicationQuit() {
         GameSave();
-        PlayerPrefs.SetInt("バックグラウンド時間", System.DateTime.Now.Second);
+        PlayerPrefs.SetInt("バックグラウンド時間", NowSecond());
+    }
+
+    // Seconds since 2000-01-01 UTC.
+    private static int NowSecond() {
+        return (int)(System.DateTime.UtcNow - new System.DateTime(2000, 1, 1)).TotalSeconds;
     }
     //プログラム停止時
     void OnDestroy() {

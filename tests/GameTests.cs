@@ -118,4 +118,34 @@ public class GameTests {
         Assert.Equal(0, game.Coin);
         Assert.Equal(Bosses.Length - 1, PlayerPrefs.GetInt("ボス番号"));
     }
+
+    [Fact]
+    public void QuitSavesAndTheNextStartLoads() {
+        Launch();
+        TapOnBoss();
+        game.CoinUp(1234);
+        Host.Send("OnApplicationQuit");
+        PlayerPrefs.DeleteKey("初回起動");
+        Launch();
+        Assert.Equal(1234, game.Coin);
+        Assert.Equal(1234, game.TotalCoin);
+        Assert.Equal(1, game.TapCount);
+        Assert.Equal(2, game.TapMissileType);
+        Assert.Equal(Bosses[0].HP - 30, boss.Life);
+        PlayerPrefs.SetString("総コイン", "1,2x");
+        Launch();
+        Assert.Equal(0, game.Coin);
+    }
+
+    [Fact]
+    public void ResumePaysForEachSecondAway() {
+        Launch();
+        while (System.DateTime.UtcNow.Millisecond > 900) { System.Threading.Thread.Sleep(10); }
+        Host.Send("OnApplicationPause", true);
+        PlayerPrefs.SetInt("バックグラウンド時間", PlayerPrefs.GetInt("バックグラウンド時間") - 90);
+        // A second pause before the resume saves nothing more.
+        Host.Send("OnApplicationPause", true);
+        Host.Send("OnApplicationPause", false);
+        Assert.Equal(game.warship_manager.WashipAllPower / 2 * 90, game.Coin);
+    }
 }
