@@ -332,6 +332,7 @@ public class GameManager : Singleton<GameManager>
     }
 
     public void OnSaveDelete() {
+        enemy_manager.SaveDelete();
     }
 
     /// <summary>

@@ -148,4 +148,47 @@ public class GameTests {
         Host.Send("OnApplicationPause", false);
         Assert.Equal(game.warship_manager.WashipAllPower / 2 * 90, game.Coin);
     }
+
+    [Fact]
+    public void ClosingTheMenuOpensTheRectanglePanelByItsRate() {
+        PlayerPrefs.SetInt("actadratemenu", 10);
+        Launch();
+        GameObject rectangle = Scene.Panels[2];
+        Singleton<UIManager>.Instance.OnMenuClose();
+        Assert.True(rectangle.activeSelf);
+        game.OnRectangleClose();
+        Host.Send("OnApplicationPause", true);
+        Singleton<UIManager>.Instance.OnMenuClose();
+        Assert.False(rectangle.activeSelf);
+        PlayerPrefs.SetInt("actadratemenu", 0);
+        Launch();
+        Singleton<UIManager>.Instance.OnMenuClose();
+        Assert.False(Scene.Panels[2].activeSelf);
+    }
+
+    [Fact]
+    public void SaveDeleteClearsEveryBossLifeAndTheBossNumber() {
+        PlayerPrefs.SetInt("ボス番号", 1);
+        PlayerPrefs.SetInt("撃破ボス", 1);
+        PlayerPrefs.SetString(Bosses[0].Name + "_体力", "5");
+        Launch();
+        Host.Send("OnApplicationPause", true);
+        game.OnSaveDelete();
+        Assert.DoesNotContain(Bosses, b => PlayerPrefs.HasKey(b.Name + "_体力"));
+        Assert.Equal(0, PlayerPrefs.GetInt("ボス番号", -1));
+        Assert.Equal(1, PlayerPrefs.GetInt("撃破ボス"));
+    }
+
+    [Fact]
+    public void CoinsStopAtTheCeilingAndANegativeAmountLowersCoinOnly() {
+        decimal ceiling = 9999999999999999999999999m;
+        Launch();
+        game.CoinUp(ceiling - 1);
+        game.CoinUp(5);
+        Assert.Equal(ceiling, game.Coin);
+        Assert.Equal(ceiling, game.TotalCoin);
+        game.CoinUp(-10);
+        Assert.Equal(ceiling - 10, game.Coin);
+        Assert.Equal(ceiling, game.TotalCoin);
+    }
 }
