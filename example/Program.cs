@@ -135,8 +135,8 @@ public static class Program {
                     break;
                 case "menu": Scene.Menu.SetActive(true); break;
                 case "click":
-                    MonoBehaviour button = Scene.Buttons.First(b => b.GetType().GetMethod(word[1]) != null);
-                    button.GetType().GetMethod(word[1]).Invoke(button, null);
+                    MonoBehaviour button = Scene.Buttons.FirstOrDefault(b => b.GetType().GetMethod(word[1]) != null);
+                    if (button != null) { button.GetType().GetMethod(word[1]).Invoke(button, null); }
                     break;
                 case "pause": Host.Send("OnApplicationPause", true); break;
                 case "resume": Host.Send("OnApplicationPause", false); break;
