@@ -142,7 +142,8 @@ public class GameTests {
         Launch();
         while (System.DateTime.UtcNow.Millisecond > 900) { System.Threading.Thread.Sleep(10); }
         Host.Send("OnApplicationPause", true);
-        PlayerPrefs.SetInt("バックグラウンド時間", PlayerPrefs.GetInt("バックグラウンド時間") - 90);
+        // Away 90 s, saved as seconds since 2000 so that a minute boundary between counts.
+        PlayerPrefs.SetInt("バックグラウンド時間", (int)(System.DateTime.UtcNow - new System.DateTime(2000, 1, 1)).TotalSeconds - 90);
         // A second pause before the resume saves nothing more.
         Host.Send("OnApplicationPause", true);
         Host.Send("OnApplicationPause", false);
