@@ -341,10 +341,10 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void CoinUp(decimal addcoin) {
         decimal total = Coin + addcoin;
-        Coin = (total >= new decimal(1241513983, 370409800, 542101, false, 0)) ? new decimal(1241513983, 370409800, 542101, false, 0) : total;
+        Coin = (total >= 9999999999999999999999999m) ? 9999999999999999999999999m : total;
         if (addcoin > 0) {
             decimal total_coin = TotalCoin + addcoin;
-            TotalCoin = (total_coin >= new decimal(1241513983, 370409800, 542101, false, 0)) ? new decimal(1241513983, 370409800, 542101, false, 0) : total_coin;
+            TotalCoin = (total_coin >= 9999999999999999999999999m) ? 9999999999999999999999999m : total_coin;
         }
         ui_manager.DrawCoin();
     }
