@@ -264,7 +264,7 @@ public class GameManager : Singleton<GameManager>
     }
 
     /// <summary>
-    /// Pays half of WashipAllPower per second away, so power 100 and 30 s away give 1,500. The time
+    /// Pays half of WarshipAllPower per second away, so power 100 and 30 s away give 1,500. The time
     /// is saved as NowSecond, so the seconds away count across minutes and days. A zero or negative
     /// difference, or no saved time, pays nothing.
     /// </summary>
@@ -272,7 +272,7 @@ public class GameManager : Singleton<GameManager>
         int now_second = NowSecond();
         int old_second = PlayerPrefs.GetInt("バックグラウンド時間", now_second);
         int diff_second = now_second - old_second;
-        decimal background_coin = warship_manager.WashipAllPower / 2 * diff_second;
+        decimal background_coin = warship_manager.WarshipAllPower / 2 * diff_second;
         if (background_coin > 0) {
             GUITextWindowActive = true;
             GUITextWindowLabel = PublicMethod.StringBuild("司令不在的时候努力挣了\n", background_coin.ToString("#,0"), "\n喵！\0\0\0\0\0\0\0");

@@ -16,13 +16,13 @@ public class WarshipManager : MonoBehaviour {
     private Data.WarshipData data;
     private float starttime;
 
-    public decimal WashipAllPower { get; private set; }
+    public decimal WarshipAllPower { get; private set; }
     public decimal WarshipAllRate { get; private set; }
 
     public IEnumerator Init() {
         data = GameDataExtension.Data.WarshipDatas;
-        WashipAllPower = 0;
-        for (int i = 0; i < data.Powers.Length; i++) { WashipAllPower += data.Powers[i]; }
+        WarshipAllPower = 0;
+        for (int i = 0; i < data.Powers.Length; i++) { WarshipAllPower += data.Powers[i]; }
         WarshipAllRate = (decimal)data.Rate;
         IntervalReset();
         yield break;

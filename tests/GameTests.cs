@@ -147,7 +147,7 @@ public class GameTests {
         // A second pause before the resume saves nothing more.
         Host.Send("OnApplicationPause", true);
         Host.Send("OnApplicationPause", false);
-        Assert.Equal(game.warship_manager.WashipAllPower / 2 * 90, game.Coin);
+        Assert.Equal(game.warship_manager.WarshipAllPower / 2 * 90, game.Coin);
     }
 
     [Fact]
